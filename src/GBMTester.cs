@@ -1,8 +1,8 @@
 using System;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
-using QLab.OQ.SLT;
-using QLab.OQ.Share;
-using QLab.OQ.Common;
+using DrameTro.OQ.SLT;
+using DrameTro.OQ.Share;
+using DrameTro.OQ.Common;
 using System.Reflection;
 using System.IO;
 
@@ -36,7 +36,7 @@ namespace SLTTest
       [TestMethod]
       public void TestGBMSignal17FactorsProducer()
       {
-         string file = @"H:\Workspace\Stock\brivevia\leve2\v_ratio\v_ratio_stock\slt\dev\gbm\2021-11-18\X.csv";
+         string file = "sources/gbm/2021-11-18/X.csv";
          var data = OpenCSV(file, 2)[0];
          SignalItem item = new SignalItem();
 
@@ -82,7 +82,7 @@ namespace SLTTest
       [TestMethod]
       public void TestGBMSignal16FactorsProducer()
       {
-         string file = @"H:\Workspace\Stock\brivevia\leve2\v_ratio\v_ratio_stock\slt\dev\gbm\model_16factors_2021-11-30\X.csv";
+         string file = "sources/gbm/model_16factors_2021-11-30/X.csv";
          var data = OpenCSV(file, 2)[0];
          SignalItem item = new SignalItem();
 
@@ -104,7 +104,7 @@ namespace SLTTest
       [TestMethod]
       public void TestPerformance()
       {
-         string file = @"H:\Workspace\Stock\brivevia\leve2\v_ratio\v_ratio_stock\slt\dev\gbm\2021-11-18\X.csv";
+         string file = "sources/gbm/2021-11-18/X.csv";
          var dataset = OpenCSV(file, 4001);
          System.Collections.Generic.List<SignalItem> list = new System.Collections.Generic.List<SignalItem>();
 
@@ -166,6 +166,29 @@ namespace SLTTest
          Console.WriteLine("string join time:" + (DateTime.Now - time1).TotalMilliseconds);
       }
 
+
+      [TestMethod]
+      public void TestCreateDataMatchesPropertyGetter()
+      {
+         SignalItem item = new SignalItem();
+         double value = 0.1;
+         foreach (var field in typeof(SectorFactor).GetFields())
+         {
+            field.SetValue(item.SectorFactor, value += 0.1);
+         }
+         foreach (var property in typeof(FactorValueItem).GetProperties())
+         {
+            property.SetValue(item.FactorValueItem, value += 0.1);
+         }
+         var items = new System.Collections.Generic.List<SignalItem> { item, new SignalItem() };
+         SignalManager signalManager = new SignalManager();
+         foreach (GBMSignalProducer producer in new GBMSignalProducer[] { new GBMSignal17FactorsProducer(signalManager), new GBMSignal16FactorsProducer(signalManager) })
+         {
+            producer.InitializeForUnitTest();
+            Assert.AreEqual(string.Join(";", producer.CreateData(items).ConvertAll(p => string.Join(",", p))),
+               string.Join(";", producer.CreateDataByPropertyGetter(items).ConvertAll(p => string.Join(",", p))));
+         }
+      }
 
       #endregion
 

@@ -3,19 +3,9 @@ using System.Linq;
 using System.Text;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 
-using Quant.SLT.Common;
-using Quant.SLT.Factors;
-using Quant.SLT.Interface;
-using Quant.SLT.Interface.Factors;
-using Quant.SLT.StgyLogic;
-using Quant.SLT.Share;
-using Quant.SLT.Strategy;
 
-using Quant.SLT.StgyTools;
-using Quant.SLT.StgyLog.DB;
 
 using MySql.Data.MySqlClient;
-using Quant.SLT.Index;
 
 using ProtoBuf;
 using System.IO;
@@ -82,7 +72,7 @@ namespace SLTTest
         [TestMethod]
         public void TestMethod3()
         {
-            string ConnectStr = "server=203.0.113.10;port=3306;user id=slt_user; "
+            string ConnectStr = "server=" + (Environment.GetEnvironmentVariable("SLT_DB_SERVER") ?? "localhost") + ";port=3306;user id=slt_user; "
                   + "password=<password>; pooling=true;"
                   + "Min Pool Size=0;Max Pool Size=5;"
                   + "Connection Lifetime=0;"
@@ -100,7 +90,7 @@ namespace SLTTest
             // binary and not converted through the utf8 charset of the connection.
             param[0].ParameterName = "@factorInfo";
             param[0].MySqlDbType = MySql.Data.MySqlClient.MySqlDbType.Blob;
-            param[0].Value = File.ReadAllBytes(@"H:\现网\projects\slt\国君测试\stgylog\Provider.rar");
+            param[0].Value = File.ReadAllBytes("sources/stgylog/Provider.rar");
             param[1] = new MySqlParameter("@engineId", Environment.MachineName);
             param[2] = new MySqlParameter("@stgyName", "test");
             param[3] = new MySqlParameter("@accountID", "test");
@@ -116,7 +106,7 @@ namespace SLTTest
         [TestMethod]
         public void TestMethod4()
         {
-            string ConnectStr = "server=203.0.113.10;port=3306;user id=slt_user; "
+            string ConnectStr = "server=" + (Environment.GetEnvironmentVariable("SLT_DB_SERVER") ?? "localhost") + ";port=3306;user id=slt_user; "
                   + "password=<password>; pooling=true;"
                   + "Min Pool Size=0;Max Pool Size=5;"
                   + "Connection Lifetime=0;"
@@ -139,7 +129,7 @@ namespace SLTTest
 
                     // Every row writes to the same path, so with several rows only the last row's
                     // blob is left on disk.
-                    File.WriteAllBytes(@"H:\现网\projects\slt\国君测试\stgylog\Provider_1.rar", datas);
+                    File.WriteAllBytes("sources/stgylog/Provider_1.rar", datas);
                 }
             }
         }
