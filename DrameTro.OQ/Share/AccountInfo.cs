@@ -1,0 +1,7 @@
+namespace DrameTro.OQ.Share
+{
+    public class AccountInfo
+    {
+        public double AvailableCash { get; set; }
+    }
+}
