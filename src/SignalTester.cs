@@ -146,7 +146,7 @@ namespace SLTTest
             }
 
             // FileMode.Create overwrites any earlier export.
-            Utility.WriteFile(@"H:\Workspace\Stock\tzero\leve2\v_ratio\v_ratio_stock\slt\信号对比\2021-12-09\all_ticks.csv",
+            Utility.WriteFile("sources/20211209/all_ticks.csv",
                 outputStr.ToString(), System.IO.FileMode.Create);
         }
 
@@ -587,6 +587,11 @@ namespace SLTTest
 
         private static void AssertFactorValue(SignalItem expectedItem, SignalItem actualItem)
         {
+            foreach (var property in typeof(FactorValueItem).GetProperties())
+            {
+                Assert.AreEqual(double2int((double) property.GetValue(expectedItem.FactorValueItem)),
+                    double2int((double) property.GetValue(actualItem.FactorValueItem)), property.Name);
+            }
         }
 
         private static int double2int(double a)
@@ -624,7 +629,7 @@ namespace SLTTest
         /// </summary>
         private List<SignalItem> GetAllSignalItems(string tradeDay)
         {
-            var json = Utility.ReadFile( $@"D:\Users\admin\Documents\VSProjects\SLTTest\sources\{tradeDay}\AllSignalItems.json");
+            var json = Utility.ReadFile( $"sources/{tradeDay}/AllSignalItems.json");
             var signalItems = JsonHelper.Deserialize<List<SignalItem>>(json);
             return signalItems;
         }
@@ -633,7 +638,7 @@ namespace SLTTest
         private List<SignalItem> GetValidSignalItems(string tradeDay)
         {
             var json = Utility.ReadFile(
-                $@"D:\Users\admin\Documents\VSProjects\SLTTest\sources\{tradeDay}\ValidSignalItems.json");
+                $"sources/{tradeDay}/ValidSignalItems.json");
             var signalItems = JsonHelper.Deserialize<List<SignalItem>>(json);
             return signalItems;
         }
@@ -641,7 +646,7 @@ namespace SLTTest
         private List<SignalBuyItem> GetRawSignals(string tradeDay)
         {
             var json = Utility.ReadFile(
-                $@"D:\Users\admin\Documents\VSProjects\SLTTest\sources\{tradeDay}\RawSignals.json");
+                $"sources/{tradeDay}/RawSignals.json");
             var signalItems = JsonHelper.Deserialize<List<SignalBuyItem>>(json);
             return signalItems;
         }
@@ -650,7 +655,7 @@ namespace SLTTest
         {
             // The file name spelling must match the saved file as written.
             var json = Utility.ReadFile(
-                $@"D:\Users\admin\Documents\VSProjects\SLTTest\sources\{tradeDay}\FristAdjustSignals.json");
+                $"sources/{tradeDay}/FristAdjustSignals.json");
             var signalItems = JsonHelper.Deserialize<List<SignalBuyItem>>(json);
             return signalItems;
         }
@@ -658,7 +663,7 @@ namespace SLTTest
         private TestParam GetTestParam(string tradeDay)
         {
             var json = Utility.ReadFile(
-                $@"D:\Users\admin\Documents\VSProjects\SLTTest\sources\{tradeDay}\TestParam.json");
+                $"sources/{tradeDay}/TestParam.json");
             // The parameters file is deserialized whole. Pre1Day and Pre2Day must use the date
             // format that GetSphqList accepts.
             return JsonHelper.Deserialize<TestParam>(json);
