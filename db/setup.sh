@@ -3,7 +3,8 @@
 # wind_stock schema and the test quotes. Safe to run twice.
 set -e
 cd "$(dirname "$0")"
-if ! command -v mariadbd >/dev/null 2>&1; then
+PATH="$PATH:/usr/sbin:/sbin"
+if ! dpkg -s mariadb-server >/dev/null 2>&1; then
     apt-get update -qq
     DEBIAN_FRONTEND=noninteractive apt-get install -y -qq mariadb-server >/dev/null
 fi
