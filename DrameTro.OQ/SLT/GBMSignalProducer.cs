@@ -22,13 +22,11 @@ namespace DrameTro.OQ.SLT
             "FactorValueItem.Vratio10Amt", "SectorFactor.rtn_prehigh2preclose"
         };
 
-        protected readonly SignalManager signalManager;
         private readonly string[][] features;
         private List<Func<SignalItem, float>> getters;
 
         protected GBMSignalProducer(SignalManager signalManager, int featureCount)
         {
-            this.signalManager = signalManager;
             features = AllFeatures.Take(featureCount).Select(p => p.Split('.')).ToArray();
         }
 

@@ -10,13 +10,11 @@ namespace DrameTro.OQ.SLT
     public abstract class SignalProducer
     {
         protected readonly SignalManager signalManager;
-        protected readonly TraderParam traderParam;
         private readonly Action<string> log;
 
         protected SignalProducer(SignalManager signalManager, TraderParam traderParam, Action<string> log)
         {
             this.signalManager = signalManager;
-            this.traderParam = traderParam;
             this.log = log;
         }
 
