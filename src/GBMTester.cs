@@ -86,6 +86,22 @@ namespace SLTTest
          var data = OpenCSV(file, 2)[0];
          SignalItem item = new SignalItem();
 
+         item.SectorFactor.pre_swing = data[0];
+         item.FactorValueItem.VratioDiffPreClose = data[1];
+         item.FactorValueItem.AbnormalTradesVolume10d = data[2];
+         item.FactorValueItem.VdiffMktDifMa5d = data[3];
+         item.SectorFactor.rtn_pm_ma5d = data[4];
+         item.FactorValueItem.Vdiff2Mkt = data[5];
+         item.SectorFactor.pre_turn = data[6];
+         item.FactorValueItem.Vdiff = data[7];
+         item.FactorValueItem.Rtn2High60m = data[8];
+         item.FactorValueItem.VratioMa5m = data[9];
+         item.SectorFactor.rtn_prepm = data[10];
+         item.FactorValueItem.ZsVdiff20d = data[11];
+         item.SectorFactor.swing_ma10d = data[12];
+         item.SectorFactor.turn_ma10d = data[13];
+         item.FactorValueItem.Vratio = data[14];
+         item.FactorValueItem.Vratio10Amt = data[15];
 
          SignalManager signalManager = new SignalManager();
          signalManager.ValidSignalItems = new System.Collections.Generic.List<SignalItem>();
@@ -218,8 +234,8 @@ namespace SLTTest
       /// </summary>
       public static double[][] OpenCSV(string filePath, int limit = 4000)
       {
-         FileStream fileStream = new FileStream(filePath, System.IO.FileMode.Open, System.IO.FileAccess.Read);
-         StreamReader sr = new StreamReader(fileStream, System.Text.Encoding.UTF8);
+         using FileStream fileStream = new FileStream(filePath, System.IO.FileMode.Open, System.IO.FileAccess.Read);
+         using StreamReader sr = new StreamReader(fileStream, System.Text.Encoding.UTF8);
 
          string strLine = "";
          int count = 0;

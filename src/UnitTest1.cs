@@ -134,13 +134,32 @@ namespace SLTTest
             }
         }
 
+        [TestMethod]
+        public void TestFactorRankItemProtobufRoundTrip()
+        {
+            var item = new FactorRankItem { Symbol = "600000" };
+            item.Factors39RankItem.vratio_rank = 0;
+            item.Factors39RankItem.rtn_prepm_rank = 0.5;
+            using (var stream = new MemoryStream())
+            {
+                Serializer.Serialize(stream, item);
+                stream.Position = 0;
+                var actual = Serializer.Deserialize<FactorRankItem>(stream);
+                Assert.AreEqual("600000", actual.Symbol);
+                Assert.AreEqual(0, actual.Factors39RankItem.vratio_rank);
+                Assert.AreEqual(0.5, actual.Factors39RankItem.rtn_prepm_rank);
+                Assert.AreEqual(-1, actual.Factors39RankItem.turn_cum_rank);
+            }
+        }
+
     }
 
     /// <summary>
     /// Protobuf contract: the ProtoMember numbers are the wire identity, so renumbering or reusing
-    /// them breaks data already serialized.
+    /// them breaks data already serialized. Deserializing skips the constructor, so a rank of 0,
+    /// which the wire leaves out, is not read back as the -1 that ResetValue sets.
     /// </summary>
-    [ProtoContract]
+    [ProtoContract(SkipConstructor = true)]
     public class FactorRankItem
     {
         [ProtoMember(1)]
