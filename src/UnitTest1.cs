@@ -156,8 +156,9 @@ namespace SLTTest
 
     /// <summary>
     /// Protobuf contract: the ProtoMember numbers are the wire identity, so renumbering or reusing
-    /// them breaks data already serialized. Deserializing skips the constructor, so a rank of 0,
-    /// which the wire leaves out, is not read back as the -1 that ResetValue sets.
+    /// them breaks data already serialized.
+    /// Deserializing skips the constructor, so a rank of 0, which the wire leaves out, is not read
+    /// back as the -1 that ResetValue sets.
     /// </summary>
     [ProtoContract(SkipConstructor = true)]
     public class FactorRankItem
