@@ -254,12 +254,12 @@ namespace SLTTest
          {
 
             var factors = new System.Collections.Generic.List<double>();
-            var lineItsms = content.Split(',');
+            var lineItems = content.Split(',');
             // Starts at 1 so column 0 is excluded from the factor values. For "a,1.5,2" the row
             // becomes {1.5, 2}.
-            for (int j = 1; j < lineItsms.Length; j++)
+            for (int j = 1; j < lineItems.Length; j++)
             {
-               factors.Add(Convert.ToDouble( lineItsms[j]));
+               factors.Add(Convert.ToDouble( lineItems[j]));
             }
             result[i++] = factors.ToArray();
          }

@@ -103,13 +103,13 @@ namespace SLTTest
 
             var outputStr = new StringBuilder();
             //输出属性列
-            var t11 = typeof(MyTick);
+            var tickType = typeof(MyTick);
             // Public fields are written before public properties, matching the order of the header
             // built below.
-            var ticFields = t11.GetFields();
+            var tickFields = tickType.GetFields();
             var nameField = new List<System.Reflection.FieldInfo>();
-            nameField.AddRange(ticFields);
-            var properties = t11.GetProperties();
+            nameField.AddRange(tickFields);
+            var properties = tickType.GetProperties();
             var propertyList = new List<System.Reflection.PropertyInfo>();
             propertyList.AddRange(properties);
             // The header starts with symbol and date_time because every data row starts with the
@@ -123,7 +123,7 @@ namespace SLTTest
             {
                 // The date_time column is the export time, not the tick time.
                 var tempLine = new StringBuilder(signalItem.Symbol + "," + DateTime.Now.ToString() + ",");
-                foreach (var f in ticFields)
+                foreach (var f in tickFields)
                 {
                     // A missing LastTick still writes the separator, so every row keeps the same
                     // column count as the header.
