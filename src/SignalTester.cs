@@ -115,7 +115,7 @@ namespace SLTTest
             // The header starts with symbol and date_time because every data row starts with the
             // same two values.
             var fieldsnames = "symbol,date_time," +
-                              string.Join(",", nameField.ConvertAll(p => p.Name).ToList()) +
+                              string.Join(",", nameField.ConvertAll(p => p.Name)) +
                               "," + string.Join(",", propertyList.ConvertAll(p => p.Name));
             // The builder is always empty here, so the header is always the first line.
             if (outputStr.Length == 0) outputStr.AppendLine(fieldsnames);
@@ -189,7 +189,7 @@ namespace SLTTest
             // Symbols starting with 6 get the .SH suffix; all others get .SZ. The loaded quotes
             // are keyed by these suffixed codes.
             var wSymbols = signalManager.SignalUniverse.ConvertAll(p =>
-                p.Symbol.StartsWith("6") ? p.Symbol + ".SH" : p.Symbol + ".SZ").ToList();
+                p.Symbol.StartsWith("6") ? p.Symbol + ".SH" : p.Symbol + ".SZ");
             
             var dateStr1 = testParam.Pre1Day;
             var dateStr2 = testParam.Pre2Day;
@@ -349,7 +349,7 @@ namespace SLTTest
             signalManager.TraderParam = traderParam;
 
             var wSymbols = signalManager.SignalUniverse.ConvertAll(p =>
-                p.Symbol.StartsWith("6") ? p.Symbol + ".SH" : p.Symbol + ".SZ").ToList();
+                p.Symbol.StartsWith("6") ? p.Symbol + ".SH" : p.Symbol + ".SZ");
             
             var dateStr1 = testParam.Pre1Day;
             var dateStr2 = testParam.Pre2Day;
@@ -414,7 +414,7 @@ namespace SLTTest
             signalManager.TraderParam = traderParam;
 
             var wSymbols = signalManager.SignalUniverse.ConvertAll(p =>
-                p.Symbol.StartsWith("6") ? p.Symbol + ".SH" : p.Symbol + ".SZ").ToList();
+                p.Symbol.StartsWith("6") ? p.Symbol + ".SH" : p.Symbol + ".SZ");
             
             var dateStr1 = testParam.Pre1Day;
             var dateStr2 = testParam.Pre2Day;

@@ -100,7 +100,7 @@ namespace SLTTest
             param[5] = new MySqlParameter("@beginTime", DateTime.Now.ToString());
             param[6] = new MySqlParameter("@endTime", DateTime.Now.ToString());
             
-            var ret = MySqlHelper.ExecuteNonQuery(ConnectStr, sqlStr,param);
+            MySqlHelper.ExecuteNonQuery(ConnectStr, sqlStr,param);
         }
 
         [TestMethod]
